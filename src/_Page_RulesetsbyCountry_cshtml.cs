@@ -28,8 +28,8 @@ namespace ASP {
             // match this argument list. An unset variable yields null and becomes empty text.
             string connString = string.Format(dBConnection, DBServer, DBName, DBUsername, DBPassword);
             var db = Database.OpenConnectionString(connString, "MySqlConnector");
-            // TOP 10 with descending count keeps only the ten countries having most rulesets.
-            var selectQueryString = "SELECT TOP 10 DialRules.CountryName as Country, count(*) as Rulesets FROM Rulesets INNER JOIN DialRules ON DialRules.CountryID = Rulesets.CountryID GROUP BY DialRules.CountryName ORDER BY Count(*) DESC ";
+            // LIMIT 10 with descending count keeps only the ten countries having most rulesets.
+            var selectQueryString = "SELECT DialRules.CountryName as Country, count(*) as Rulesets FROM Rulesets INNER JOIN DialRules ON DialRules.CountryID = Rulesets.CountryID GROUP BY DialRules.CountryName ORDER BY Count(*) DESC LIMIT 10";
             var chartData = db.Query(selectQueryString);
             // DataBindTable uses the Country column for the x axis and plots each remaining
             // column, here Rulesets, as a series.

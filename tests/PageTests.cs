@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Net;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -94,5 +95,16 @@ public class PageTests {
         var html = _site.Post("GetHistory.cshtml", "UserID3", "3");
         Assert.Matches(@"<td>GB</td>\s*<td>London</td>", html);
         Assert.Matches(@"<td>US</td>\s*<td>Portland, OR</td>", html);
+    }
+
+    [Fact]
+    public void RulesetsByCountryDrawsAJpegChart() {
+        var response = _site.Http.GetAsync("RulesetsbyCountry.cshtml").Result;
+        Assert.Equal(HttpStatusCode.OK, response.StatusCode);
+        Assert.Equal("image/jpeg", response.Content.Headers.ContentType.MediaType);
+        var jpeg = response.Content.ReadAsByteArrayAsync().Result;
+        var frame = Enumerable.Range(0, jpeg.Length - 9).First(i => jpeg[i] == 0xFF && jpeg[i + 1] == 0xC0);
+        Assert.Equal(400, jpeg[frame + 5] << 8 | jpeg[frame + 6]);
+        Assert.Equal(1200, jpeg[frame + 7] << 8 | jpeg[frame + 8]);
     }
 }

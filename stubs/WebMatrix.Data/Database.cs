@@ -72,6 +72,14 @@ namespace WebMatrix.Data {
             _values = values;
         }
 
+        public IList<string> Columns {
+            get { return _columns; }
+        }
+
+        public object this[string name] {
+            get { return FromDb(_values[_columns.IndexOf(name)]); }
+        }
+
         internal static object FromDb(object value) {
             return value == DBNull.Value ? null : value;
         }
