@@ -121,7 +121,7 @@ WriteLiteral(" src=\"");
             #line hidden
 WriteLiteral("\"");
 
-WriteLiteral(" integrity=\"sha384-XuTq2uodHHiLe5suy5M9KNE9uRTYOjVjI9EJ/+3W7yXCHR1pYoevcH1GYnTG6CJ3" +
+WriteLiteral(" integrity=\"sha384-wpl89Ro51Ny7Pwa8hQw+am+6RGACLjnJ+2qwaFptLN9xv8uSHPXuw/rIFro/cagM" +
 "\"");
 
 WriteLiteral(" crossorigin=\"anonymous\"");
