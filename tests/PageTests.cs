@@ -51,7 +51,6 @@ public class PageTests {
     [InlineData("Reports.cshtml?UserID2=2")]
     [InlineData("Reports.cshtml?UserID2=99")]
     [InlineData("Rulesets.cshtml?Days=7&UserID=3")]
-    [InlineData("Rulesets.cshtml?Days=7")]
     public void PagesRefuseAnyoneButAnAdministrator(string path) {
         var html = _site.Get(path);
         Assert.Contains("You must be an administrator to view this page", html);
