@@ -164,10 +164,10 @@ this.Href("~/style/rulelist.css")
                 this.Write(DonationStats.Count);
                 this.WriteLiteral("&nbsp&nbsp&nbsp&nbsp&nbsp\r\n");
                 this.WriteLiteral("            Total: ");
-                this.Write(DonationStats.Total.ToString("$0"));
+                this.Write((DonationStats.Total ?? 0).ToString("$0"));
                 this.WriteLiteral("&nbsp&nbsp&nbsp&nbsp&nbsp\r\n");
                 this.WriteLiteral("            Average: ");
-                this.Write(DonationStats.Average.ToString("$0.00"));
+                this.Write((DonationStats.Average ?? 0).ToString("$0.00"));
                 this.WriteLiteral("&nbsp&nbsp&nbsp&nbsp&nbsp\r\n");
                 this.WriteLiteral("        </header>\r\n");
 

@@ -61,7 +61,7 @@ WriteLiteral(" />\r\n    <title>Ruleset History for ");
 
             
             #line 869 "c:\dev\UCDialplans.com-github\app\GetHistory.cshtml"
-                         Write(user.FirstName);
+                         Write(user?.FirstName);
 
             
             #line default
@@ -70,7 +70,7 @@ WriteLiteral(" ");
 
             
             #line 869 "c:\dev\UCDialplans.com-github\app\GetHistory.cshtml"
-                                        Write(user.LastName);
+                                        Write(user?.LastName);
 
             
             #line default
@@ -79,7 +79,7 @@ WriteLiteral(" (");
 
             
             #line 869 "c:\dev\UCDialplans.com-github\app\GetHistory.cshtml"
-                                                      Write(user.EmailAddress);
+                                                      Write(user?.EmailAddress);
 
             
             #line default
@@ -99,7 +99,7 @@ WriteLiteral(" />\r\n</head>\r\n<body>\r\n    <header>\r\n        <h1>Ruleset Hi
 
             
             #line 881 "c:\dev\UCDialplans.com-github\app\GetHistory.cshtml"
-                         Write(user.FirstName);
+                         Write(user?.FirstName);
 
             
             #line default
@@ -108,7 +108,7 @@ WriteLiteral(" ");
 
             
             #line 881 "c:\dev\UCDialplans.com-github\app\GetHistory.cshtml"
-                                        Write(user.LastName);
+                                        Write(user?.LastName);
 
             
             #line default
@@ -117,7 +117,7 @@ WriteLiteral(" (");
 
             
             #line 881 "c:\dev\UCDialplans.com-github\app\GetHistory.cshtml"
-                                                      Write(user.EmailAddress);
+                                                      Write(user?.EmailAddress);
 
             
             #line default

@@ -63,6 +63,13 @@ INSERT INTO Rulesets (UserID, CountryID, City, Date)
         }
     }
 
+    public void Execute(string sql) {
+        using (var db = new MySqlConnection($"Server={Socket};User ID=root;Database=dialplans_test")) {
+            db.Open();
+            new MySqlCommand(sql, db).ExecuteNonQuery();
+        }
+    }
+
     public string Get(string path) {
         return Http.GetStringAsync(path).Result;
     }
