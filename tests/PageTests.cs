@@ -25,11 +25,11 @@ public class PageTests {
         Assert.DoesNotContain("Total Users", html);
 
         // With every donation negated none is above 0, so the sum and average are NULL; negating again restores them.
-        _site.Execute("UPDATE Users SET Donation = -Donation");
+        _site.Execute("UPDATE dialplans_test.Users SET Donation = -Donation");
         try {
             html = _site.Get("Reports.cshtml?UserID2=1");
         } finally {
-            _site.Execute("UPDATE Users SET Donation = -Donation");
+            _site.Execute("UPDATE dialplans_test.Users SET Donation = -Donation");
         }
         Assert.Contains("Count: 0&nbsp", html);
         Assert.Contains("Total: $0&nbsp", html);

@@ -35,12 +35,8 @@ INSERT INTO Rulesets (UserID, CountryID, City, Date)
  SELECT 4, CountryID, CountryName, NOW() - INTERVAL 100 DAY FROM DialRules WHERE CountryID NOT IN ('US', 'CA', 'GB');";
 
     public SiteFixture() {
-        using (var db = new MySqlConnection($"Server={Socket};User ID=root")) {
-            db.Open();
-            var sql = "DROP DATABASE IF EXISTS dialplans_test; CREATE DATABASE dialplans_test; USE dialplans_test;"
-                + File.ReadAllText(Path.Combine(Root, "schema.sql")) + Rows;
-            new MySqlCommand(sql, db).ExecuteNonQuery();
-        }
+        Execute("DROP DATABASE IF EXISTS dialplans_test; CREATE DATABASE dialplans_test; USE dialplans_test;"
+            + File.ReadAllText(Path.Combine(Root, "schema.sql")) + Rows);
         var start = new ProcessStartInfo("bash", Path.Combine(Root, "start.sh"));
         start.Environment["PORT"] = "8181";
         start.Environment["FASTCGI_PORT"] = "9181";
@@ -63,8 +59,9 @@ INSERT INTO Rulesets (UserID, CountryID, City, Date)
         }
     }
 
+    // Runs SQL as MariaDB's root through its socket, in no database until the SQL names one.
     public void Execute(string sql) {
-        using (var db = new MySqlConnection($"Server={Socket};User ID=root;Database=dialplans_test")) {
+        using (var db = new MySqlConnection($"Server={Socket};User ID=root")) {
             db.Open();
             new MySqlCommand(sql, db).ExecuteNonQuery();
         }
