@@ -56,24 +56,24 @@ namespace ASP
             dynamic HistoryResults;
 
             dynamic IsAdmin;   //Check Admin
-            string Checkquery = "SELECT Class FROM Users WHERE UserID = @0";
-            IsAdmin = db.QueryValue(Checkquery, UserID);
+            string query = "SELECT Class FROM Users WHERE UserID = @0";
+            IsAdmin = db.QueryValue(query, UserID);
 
             // User calcs
-            Checkquery = "SELECT COUNT(*) AS Total FROM Users";
-            Usercount = db.QueryValue(Checkquery);
+            query = "SELECT COUNT(*) AS Total FROM Users";
+            Usercount = db.QueryValue(query);
 
-            Checkquery = "SELECT COUNT(*) AS Total FROM Users WHERE CreateDate >= Now() - INTERVAL 1 DAY";
-            OneDayCount = db.QueryValue(Checkquery);
+            query = "SELECT COUNT(*) AS Total FROM Users WHERE CreateDate >= Now() - INTERVAL 1 DAY";
+            OneDayCount = db.QueryValue(query);
 
-            Checkquery = "SELECT COUNT(*) AS Total FROM Users WHERE CreateDate >= Now() - INTERVAL 2 DAY";
-            TwoDayCount = db.QueryValue(Checkquery);
+            query = "SELECT COUNT(*) AS Total FROM Users WHERE CreateDate >= Now() - INTERVAL 2 DAY";
+            TwoDayCount = db.QueryValue(query);
 
-            Checkquery = "SELECT COUNT(*) AS Total FROM Users WHERE CreateDate >= Now() - INTERVAL 7 DAY";
-            SevenDayCount = db.QueryValue(Checkquery);
+            query = "SELECT COUNT(*) AS Total FROM Users WHERE CreateDate >= Now() - INTERVAL 7 DAY";
+            SevenDayCount = db.QueryValue(query);
 
-            Checkquery = "SELECT COUNT(*) AS Total FROM Users WHERE CreateDate >= Now() - INTERVAL 14 DAY";
-            FourteenDayCount = db.QueryValue(Checkquery);
+            query = "SELECT COUNT(*) AS Total FROM Users WHERE CreateDate >= Now() - INTERVAL 14 DAY";
+            FourteenDayCount = db.QueryValue(query);
 
             UserChange = 0;
             if (TwoDayCount - OneDayCount != 0)
@@ -88,20 +88,20 @@ namespace ASP
             }
 
             // Rules calcs
-            Checkquery = "SELECT COUNT(*) AS Total FROM Rulesets;";
-            Rulecount = db.QueryValue(Checkquery);
+            query = "SELECT COUNT(*) AS Total FROM Rulesets;";
+            Rulecount = db.QueryValue(query);
 
-            Checkquery = "SELECT COUNT(*) AS Total FROM Rulesets WHERE Date >= Now() - INTERVAL 1 DAY";
-            ROneDayCount = db.QueryValue(Checkquery);
+            query = "SELECT COUNT(*) AS Total FROM Rulesets WHERE Date >= Now() - INTERVAL 1 DAY";
+            ROneDayCount = db.QueryValue(query);
 
-            Checkquery = "SELECT COUNT(*) AS Total FROM Rulesets WHERE Date >= Now() - INTERVAL 2 DAY";
-            RTwoDayCount = db.QueryValue(Checkquery);
+            query = "SELECT COUNT(*) AS Total FROM Rulesets WHERE Date >= Now() - INTERVAL 2 DAY";
+            RTwoDayCount = db.QueryValue(query);
 
-            Checkquery = "SELECT COUNT(*) AS Total FROM Rulesets WHERE Date >= Now() - INTERVAL 7 DAY";
-            RSevenDayCount = db.QueryValue(Checkquery);
+            query = "SELECT COUNT(*) AS Total FROM Rulesets WHERE Date >= Now() - INTERVAL 7 DAY";
+            RSevenDayCount = db.QueryValue(query);
 
-            Checkquery = "SELECT COUNT(*) AS Total FROM Rulesets WHERE Date >= Now() - INTERVAL 14 DAY";
-            RFourteenDayCount = db.QueryValue(Checkquery);
+            query = "SELECT COUNT(*) AS Total FROM Rulesets WHERE Date >= Now() - INTERVAL 14 DAY";
+            RFourteenDayCount = db.QueryValue(query);
 
             RuleChange = 0;
             if (RTwoDayCount - ROneDayCount != 0)
@@ -116,16 +116,16 @@ namespace ASP
             }
 
             //rulesets by country
-            Checkquery = "SELECT DialRules.CountryName as Country, DialRules.CountryID, count(*) as Rulesets, MAX(Rulesets.Date) AS LastUsed FROM Rulesets INNER JOIN DialRules ON DialRules.CountryID = Rulesets.CountryID GROUP BY DialRules.CountryName, DialRules.CountryID ORDER BY Count(*) DESC ";
-            Usernames = db.Query(Checkquery);
+            query = "SELECT DialRules.CountryName as Country, DialRules.CountryID, count(*) as Rulesets, MAX(Rulesets.Date) AS LastUsed FROM Rulesets INNER JOIN DialRules ON DialRules.CountryID = Rulesets.CountryID GROUP BY DialRules.CountryName, DialRules.CountryID ORDER BY Count(*) DESC ";
+            Usernames = db.Query(query);
 
             //top 200 users
-            Checkquery = "SELECT Users.UserID, Users.FirstName, Users.LastName, Users.EmailAddress, Users.DonationCount, Users.Donation, Count(*) AS Frequency, MAX(Rulesets.Date) AS LastSeen FROM Rulesets INNER JOIN Users ON Rulesets.UserID = Users.UserID GROUP BY Users.UserID, Users.FirstName, Users.LastName, Users.EmailAddress, Users.DonationCount, Users.Donation ORDER BY Frequency DESC LIMIT 200";
-            HistoryResults = db.Query(Checkquery);
+            query = "SELECT Users.UserID, Users.FirstName, Users.LastName, Users.EmailAddress, Users.DonationCount, Users.Donation, Count(*) AS Frequency, MAX(Rulesets.Date) AS LastSeen FROM Rulesets INNER JOIN Users ON Rulesets.UserID = Users.UserID GROUP BY Users.UserID, Users.FirstName, Users.LastName, Users.EmailAddress, Users.DonationCount, Users.Donation ORDER BY Frequency DESC LIMIT 200";
+            HistoryResults = db.Query(query);
 
             //Donation Stats
-            Checkquery = "SELECT COUNT(Donation) AS 'Count', AVG(Donation) AS 'Average', SUM(Donation) AS 'Total' FROM Users WHERE Donation > 0";
-            dynamic DonationStats = db.QuerySingle(Checkquery);
+            query = "SELECT COUNT(Donation) AS 'Count', AVG(Donation) AS 'Average', SUM(Donation) AS 'Total' FROM Users WHERE Donation > 0";
+            dynamic DonationStats = db.QuerySingle(query);
 
             this.Output.Write("\r\n\r\n");
             this.Output.Write("<!DOCTYPE html>\r\n");
