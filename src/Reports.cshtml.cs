@@ -55,9 +55,9 @@ namespace ASP
             dynamic Usernames;
             dynamic HistoryResults;
 
-            dynamic IsAdmin;   //Check Admin
+            dynamic UserClass;   //Check Admin
             string query = "SELECT Class FROM Users WHERE UserID = @0";
-            IsAdmin = db.QueryValue(query, UserID);
+            UserClass = db.QueryValue(query, UserID);
 
             // User calcs
             query = "SELECT COUNT(*) AS Total FROM Users";
@@ -146,7 +146,7 @@ this.Href("~/style/rulelist.css")
             this.WriteLiteral(" />\r\n");
             this.WriteLiteral("</head>\r\n");
             this.WriteLiteral("<body>\r\n");
-            if (IsAdmin == "Admin")
+            if (UserClass == "Admin")
             {
                 this.WriteLiteral("        <header>\r\n");
                 this.WriteLiteral("            <div");
