@@ -52,8 +52,8 @@ namespace ASP
             decimal RuleChange;
             decimal RuleWeekChange;
 
-            dynamic Usernames;
-            dynamic HistoryResults;
+            dynamic Countries;
+            dynamic TopUsers;
 
             dynamic UserClass;   //Check Admin
             string query = "SELECT Class FROM Users WHERE UserID = @0";
@@ -117,11 +117,11 @@ namespace ASP
 
             //rulesets by country
             query = "SELECT DialRules.CountryName as Country, DialRules.CountryID, count(*) as Rulesets, MAX(Rulesets.Date) AS LastUsed FROM Rulesets INNER JOIN DialRules ON DialRules.CountryID = Rulesets.CountryID GROUP BY DialRules.CountryName, DialRules.CountryID ORDER BY Count(*) DESC ";
-            Usernames = db.Query(query);
+            Countries = db.Query(query);
 
             //top 200 users
             query = "SELECT Users.UserID, Users.FirstName, Users.LastName, Users.EmailAddress, Users.DonationCount, Users.Donation, Count(*) AS Frequency, MAX(Rulesets.Date) AS LastSeen FROM Rulesets INNER JOIN Users ON Rulesets.UserID = Users.UserID GROUP BY Users.UserID, Users.FirstName, Users.LastName, Users.EmailAddress, Users.DonationCount, Users.Donation ORDER BY Frequency DESC LIMIT 200";
-            HistoryResults = db.Query(query);
+            TopUsers = db.Query(query);
 
             //Donation Stats
             query = "SELECT COUNT(Donation) AS 'Count', AVG(Donation) AS 'Average', SUM(Donation) AS 'Total' FROM Users WHERE Donation > 0";
@@ -318,25 +318,25 @@ UserID
                     this.WriteLiteral("                            </thead>\r\n");
                     this.WriteLiteral("                            <tbody>\r\n");
 
-                    foreach (var Username in HistoryResults)
+                    foreach (var row in TopUsers)
                     {
                         this.WriteLiteral("                                    <tr");
-                        this.WriteAttribute("id", new System.Web.WebPages.Instrumentation.PositionTagged<string>(" id=\"", 9213), new System.Web.WebPages.Instrumentation.PositionTagged<string>("\"", 9229), new System.Web.WebPages.AttributeValue(new System.Web.WebPages.Instrumentation.PositionTagged<string>("", 9218), new System.Web.WebPages.Instrumentation.PositionTagged<object>(Username.UserID, 9218), false));
+                        this.WriteAttribute("id", new System.Web.WebPages.Instrumentation.PositionTagged<string>(" id=\"", 9213), new System.Web.WebPages.Instrumentation.PositionTagged<string>("\"", 9229), new System.Web.WebPages.AttributeValue(new System.Web.WebPages.Instrumentation.PositionTagged<string>("", 9218), new System.Web.WebPages.Instrumentation.PositionTagged<object>(row.UserID, 9218), false));
                         this.WriteLiteral("><td>");
-                        this.Write(Username.FirstName);
+                        this.Write(row.FirstName);
                         this.WriteLiteral("</td><td>");
-                        this.Write(Username.LastName);
+                        this.Write(row.LastName);
                         this.WriteLiteral("</td><td>");
-                        this.Write(Username.EmailAddress);
+                        this.Write(row.EmailAddress);
                         this.WriteLiteral("</td><td>");
-                        this.Write(Username.DonationCount );
+                        this.Write(row.DonationCount );
                         this.WriteLiteral("</td><td>");
 
-                        this.Write(Username.Donation);
+                        this.Write(row.Donation);
                         this.WriteLiteral("</td><td>");
-                        this.Write(Username.Frequency);
+                        this.Write(row.Frequency);
                         this.WriteLiteral("</td><td>");
-                        this.Write(Username.LastSeen);
+                        this.Write(row.LastSeen);
                         this.WriteLiteral("</td></tr>\r\n");
                     }
                     this.WriteLiteral("                            </tbody>\r\n");
@@ -360,22 +360,22 @@ UserID
                     this.WriteLiteral("                        </tr>\r\n");
                     this.WriteLiteral("                    </thead>\r\n");
                     this.WriteLiteral("                    <tbody>\r\n");
-                    foreach (var Username in Usernames)
+                    foreach (var row in Countries)
                     {
                         this.WriteLiteral("                            <tr");
-                        this.WriteAttribute("id", new System.Web.WebPages.Instrumentation.PositionTagged<string>(" id=\"", 10111), new System.Web.WebPages.Instrumentation.PositionTagged<string>("\"", 10130), new System.Web.WebPages.AttributeValue(new System.Web.WebPages.Instrumentation.PositionTagged<string>("", 10116), new System.Web.WebPages.Instrumentation.PositionTagged<object>(Username.CountryID, 10116), false));
+                        this.WriteAttribute("id", new System.Web.WebPages.Instrumentation.PositionTagged<string>(" id=\"", 10111), new System.Web.WebPages.Instrumentation.PositionTagged<string>("\"", 10130), new System.Web.WebPages.AttributeValue(new System.Web.WebPages.Instrumentation.PositionTagged<string>("", 10116), new System.Web.WebPages.Instrumentation.PositionTagged<object>(row.CountryID, 10116), false));
                         this.WriteLiteral(" ,");
                         this.WriteLiteral(" data-countryName=\"");
-                        this.Write(Username.Country);
+                        this.Write(row.Country);
                         this.WriteLiteral("\"");
                         this.WriteLiteral("><td>");
                         this.Write(Count);
                         this.WriteLiteral("</td><td>");
-                        this.Write(Username.Country);
+                        this.Write(row.Country);
                         this.WriteLiteral("</td><td>");
-                        this.Write(Username.Rulesets);
+                        this.Write(row.Rulesets);
                         this.WriteLiteral("</td><td>");
-                        this.Write(Username.LastUsed);
+                        this.Write(row.LastUsed);
                         this.WriteLiteral("</td></tr>\r\n");
                         Count = Count + 1;
                     }
