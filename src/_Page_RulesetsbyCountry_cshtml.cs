@@ -18,7 +18,7 @@ namespace ASP {
             }
         }
         public override void Execute() {
-            string dBConnection = System.Configuration.ConfigurationManager.ConnectionStrings["UCDialplansDB"].ConnectionString;
+            string dbConnection = System.Configuration.ConfigurationManager.ConnectionStrings["UCDialplansDB"].ConnectionString;
             string DBServer = Environment.GetEnvironmentVariable("DB_SERVER");
             string DBName = Environment.GetEnvironmentVariable("DB_DATABASE");
             string DBUsername = Environment.GetEnvironmentVariable("DB_USERNAME");
@@ -26,7 +26,7 @@ namespace ASP {
             // The configured connection string is a composite format string; {0}..{3} receive
             // server, database, username and password in that order, so placeholder positions must
             // match this argument list. An unset variable yields null and becomes empty text.
-            string connString = string.Format(dBConnection, DBServer, DBName, DBUsername, DBPassword);
+            string connString = string.Format(dbConnection, DBServer, DBName, DBUsername, DBPassword);
             var db = Database.OpenConnectionString(connString, "MySqlConnector");
             // LIMIT 10 with descending count keeps only the ten countries having most rulesets.
             var selectQueryString = "SELECT DialRules.CountryName as Country, count(*) as Rulesets FROM Rulesets INNER JOIN DialRules ON DialRules.CountryID = Rulesets.CountryID GROUP BY DialRules.CountryName ORDER BY Count(*) DESC LIMIT 10";
